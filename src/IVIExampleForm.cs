@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
+using SwitchMeasureDriver;
 
 namespace IVIExample
 {
@@ -21,6 +22,18 @@ namespace IVIExample
         private System.Windows.Forms.ListBox listBox1;
         private System.Windows.Forms.Button GetReadings;
         private System.Windows.Forms.Button ExitProg;
+
+		// The scan that setup() configures: channels of slot 1, swept TrigCount times, TrigTimer seconds apart.
+		private const int FirstChannel = 1001;
+		private const int LastChannel = 1005;
+		private const int TrigCount = 2;
+		private const double TrigTimer = 5;
+
+		[STAThread]
+		static void Main()
+		{
+			Application.Run(new IVIExampleForm());
+		}
 
 		public IVIExampleForm()
 		{
@@ -269,6 +282,86 @@ namespace IVIExample
                 ExitProg.Focus();
             }
 
+        }
+
+        private bool open_port()
+        {
+            string addr = GPIBType.Checked ? gpibaddr.Text : USBType.Checked ? usbaddr.Text : lanaddr.Text;
+            try
+            {
+                Module1.driver = new SwitchMeasure();
+                Module1.driver.Initialize(addr);
+                Module1.connected = true;
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show("Could not open the instrument at " + addr + ":\n" + ex.Message, "I/O Error");
+            }
+            return Module1.connected;
+        }
+
+        private void close_port()
+        {
+            if (Module1.connected)
+            {
+                Module1.driver.Close();
+                Module1.connected = false;
+            }
+        }
+
+        private void setup()
+        {
+            Module1.driver.ChannelList = "(@" + FirstChannel + ":" + LastChannel + ")";
+            Module1.driver.TriggerCount = TrigCount;
+            Module1.driver.TriggerTimer = TrigTimer;
+            Module1.tottime = TrigCount * TrigTimer;
+        }
+
+        private void readings()
+        {
+            double[] values = Module1.driver.Read();
+            int channels = LastChannel - FirstChannel + 1;
+            for (int i = 0; i < values.Length; i++)
+            {
+                listBox1.Items.Add("Sweep " + (i / channels + 1) + ", channel " + (FirstChannel + i % channels) + ": " + values[i]);
+            }
+        }
+
+        // Another I/O type or address: the next Get Readings opens the one now chosen.
+        private void GPIBType_CheckedChanged_1(object sender, System.EventArgs e)
+        {
+            close_port();
+        }
+
+        private void USBType_CheckedChanged_1(object sender, System.EventArgs e)
+        {
+            close_port();
+        }
+
+        private void LANType_CheckedChanged_1(object sender, System.EventArgs e)
+        {
+            close_port();
+        }
+
+        private void gpibaddr_TextChanged_1(object sender, System.EventArgs e)
+        {
+            close_port();
+        }
+
+        private void usbaddr_TextChanged_1(object sender, System.EventArgs e)
+        {
+            close_port();
+        }
+
+        private void lanaddr_TextChanged_1(object sender, System.EventArgs e)
+        {
+            close_port();
+        }
+
+        private void ExitProg_Click_1(object sender, System.EventArgs e)
+        {
+            close_port();
+            Close();
         }
 	}
 }

@@ -42,17 +42,20 @@ namespace SwitchMeasureDriver
 				if (pair.Length == 2)
 					inputs[pair[0].Trim()] = double.Parse(pair[1], CultureInfo.InvariantCulture);
 			}
-			List<double> values = new List<double>();
-			for (int sweep = 0; sweep < TriggerCount; sweep++)
-				foreach (string part in ChannelList.Trim('(', '@', ')').Split(','))
+			List<double> sweep = new List<double>();
+			foreach (string part in ChannelList.Trim('(', '@', ')').Split(','))
+			{
+				string[] ends = part.Split(':');
+				int last = int.Parse(ends[ends.Length - 1]);
+				for (int channel = int.Parse(ends[0]); channel <= last; channel++)
 				{
-					string[] ends = part.Split(':');
-					for (int channel = int.Parse(ends[0]); channel <= int.Parse(ends[ends.Length - 1]); channel++)
-					{
-						double value;
-						values.Add(inputs.TryGetValue(channel.ToString(), out value) ? value : 0);
-					}
+					double value;
+					sweep.Add(inputs.TryGetValue(channel.ToString(), out value) ? value : 0);
 				}
+			}
+			List<double> values = new List<double>();
+			for (int i = 0; i < TriggerCount; i++)
+				values.AddRange(sweep);
 			return values.ToArray();
 		}
 	}

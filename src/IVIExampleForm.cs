@@ -247,7 +247,6 @@ namespace IVIExample
 
         private void GetReadings_Click_1(object sender, System.EventArgs e)
         {
-            string mess = null;
             listBox1.Items.Clear();
 
             // open_port() runs only when Module1.connected is false, so a later click reuses the
@@ -261,13 +260,11 @@ namespace IVIExample
 
 
                 setup();
-                mess = Module1.tottime.ToString();
 
                 listBox1.Items.Add("Scanning and making measurements; please wait.");
                 listBox1.Items.Add("The instrument will scan through the channels once,");
                 listBox1.Items.Add("then wait a pre-determined time, and scan again.");
-                mess = "Measurement time is about: " + mess + " seconds.";
-                listBox1.Items.Add(mess);
+                listBox1.Items.Add("Measurement time is about: " + Module1.tottime + " seconds.");
 
                 // Forces a repaint now. Otherwise the messages above would not be drawn until this
                 // handler returns, which is after readings().
